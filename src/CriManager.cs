@@ -33,6 +33,8 @@ public class CriManager : MonoBehaviour
 
 	private void Start()
 	{
+		SoundManager.CreateInstance();
+
 		//現在音量設定を読み込んでCMに反映
 		muteSet = PlayerPrefs.GetInt("mute", 0);
 		
@@ -207,6 +209,8 @@ public class CriManager : MonoBehaviour
 	/// </summary>
 	public void mute(bool mute)
 	{
+		PlayerPrefs.SetInt("mute", mute ? 1 : 0);
+
 		// When unmuted, title BGM runs at 0.5 and the other sources at 1. The Select camera's
 		// AudioSource is changed only if that object exists.
 		if (mute)

@@ -215,7 +215,7 @@ public class StoreUI : MonoBehaviour {
 		PlayerPrefsX.SetInt("Character", _Asset.Store[Selected].CharaId);
 
 		// 選択済みUIの表示更新
-		gameObject.BroadcastMessage("UpdateSelected", _IndexPopup, SendMessageOptions.DontRequireReceiver);
+		gameObject.BroadcastMessage("UpdateSelected", index, SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary>
