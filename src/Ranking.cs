@@ -205,6 +205,9 @@ public class Ranking
 		if (increment) {
 			_PlayerNum++;
 			count++;
+			//PlayerPrefsで人数プラス保存処理
+			// Saved before the query starts, so a send that finishes at once keeps its reset to 0.
+			PlayerPrefs.SetInt(KeyCommunicationPlayNum, count);
 		}
 
 		//未だ取得してない場合 or フラグが立っている場合 or 通信間隔数に達している場合
@@ -238,13 +241,6 @@ public class Ranking
 					}
 				}
 			});
-		}
-
-		//PlayerPrefsで人数プラス保存処理
-		if(increment) {
-			// Saved unconditionally after the query is started, so a send that finishes first has
-			// its reset to 0 overwritten.
-			PlayerPrefs.SetInt(KeyCommunicationPlayNum, count);
 		}
 	}
 }

@@ -119,16 +119,18 @@ namespace UnityEngine
 
         /// <summary>
         /// Calls a method by name, public or private, with no argument or one converted to its
-        /// parameter type. Returns what it returns, or null when there is no such method.
+        /// first parameter's type (later parameters take their defaults). Returns what it
+        /// returns, or null when there is no such method.
         /// </summary>
         public static object Call(object target, string methodName, object value = null)
         {
             var method = Method(target.GetType(), methodName);
             if (method == null) return null;
             var parameters = method.GetParameters();
+            var args = parameters.Select((p, i) => i == 0 ? Convert(value, p.ParameterType) : p.DefaultValue).ToArray();
             try
             {
-                return method.Invoke(target, parameters.Length == 0 ? null : new[] { Convert(value, parameters[0].ParameterType) });
+                return method.Invoke(target, args);
             }
             catch (TargetInvocationException e)
             {
@@ -144,7 +146,7 @@ namespace UnityEngine
                 for (var t = type; method == null && t != null; t = t.BaseType)
                 {
                     method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1);
+                        .FirstOrDefault(m => m.Name == name && m.GetParameters().Skip(1).All(p => p.IsOptional));
                 }
                 _Methods[(type, name)] = method;
             }
