@@ -119,15 +119,15 @@ namespace UnityEngine
 
         /// <summary>
         /// Calls a method by name, public or private, with no argument or one converted to its
-        /// first parameter's type (later parameters take their defaults). Returns what it
-        /// returns, or null when there is no such method.
+        /// first parameter's type; parameters left without a value take their defaults. Returns
+        /// what it returns, or null when there is no such method.
         /// </summary>
         public static object Call(object target, string methodName, object value = null)
         {
             var method = Method(target.GetType(), methodName);
             if (method == null) return null;
             var parameters = method.GetParameters();
-            var args = parameters.Select((p, i) => i == 0 ? Convert(value, p.ParameterType) : p.DefaultValue).ToArray();
+            var args = parameters.Select((p, i) => i == 0 && (value != null || !p.IsOptional) ? Convert(value, p.ParameterType) : p.DefaultValue).ToArray();
             try
             {
                 return method.Invoke(target, args);

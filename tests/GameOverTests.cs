@@ -102,6 +102,7 @@ public class GameOverTests
         Assert.Equal(score, PlayerPrefsX.GetInt("HighScore"));
         game.Run("send GameOver Result.OnTop", "frames 1");
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
+        Assert.Contains("TextCoin (0, 0) \"58\"", game.Run("send Store StoreUI.Show", "show Store"));
     }
 
     [Fact]
