@@ -108,10 +108,6 @@ namespace UnityEngine
         public override string name { get { return _Owner.name; } set { _Owner.name = value; } }
 
         public T GetComponent<T>() { return _Owner.GetComponent<T>(); }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            _Owner.SendMessage(methodName, value, options);
-        }
     }
 
     public class Behaviour : Component
@@ -128,7 +124,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         private Transform _Parent;
         internal readonly List<Transform> _Children = new List<Transform>();
@@ -167,7 +163,6 @@ namespace UnityEngine
         }
 
         public void Rotate(float x, float y, float z) { localEulerAngles = localEulerAngles + new Vector3(x, y, z); }
-        public IEnumerator GetEnumerator() { return _Children.ToList().GetEnumerator(); }
     }
 
     /// <summary>Every GameObject's transform. The anchored position is the local position.</summary>
@@ -228,7 +223,6 @@ namespace UnityEngine
         public static int Max(int a, int b) { return Math.Max(a, b); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
         public static float Clamp01(float value) { return Math.Clamp(value, 0f, 1f); }
         public static float Log10(float f) { return (float)Math.Log10(f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
@@ -265,15 +259,15 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public static class Screen
     {
-        public static int width { get; internal set; } = 640;
-        public static int height { get; internal set; } = 1136;
-        public static float dpi { get; internal set; } = 326f;
+        public static int width { get { return 640; } }
+        public static int height { get { return 1136; } }
+        public static float dpi { get { return 326f; } }
     }
 
     public static class Input
@@ -399,7 +393,7 @@ namespace UnityEngine
         public static Camera current { get; internal set; }
     }
 
-    public class SpriteRenderer : Behaviour { public Sprite sprite; }
+    public class SpriteRenderer : Behaviour { }
     public class Animator : Behaviour { }
 
     public class Rigidbody2D : Component
