@@ -116,12 +116,16 @@ public class Session
         return (Find(string.Join(" ", words.Skip(start))), 0);
     }
 
-    /// <summary>A path from a root object of the scene down through child names, inactive ones included.</summary>
+    /// <summary>
+    /// A path from a root object of the scene down through child names, inactive ones included;
+    /// a number stands for the child at that index.
+    /// </summary>
     private static GameObject Find(string path, bool required = true)
     {
-        var names = path.Split('/', 2);
-        var root = UnityHost.Roots.FirstOrDefault(r => r.name == names[0]);
-        var found = root == null || names.Length == 1 ? root?.transform : root.transform.Find(names[1]);
+        var names = path.Split('/');
+        var found = UnityHost.Roots.FirstOrDefault(r => r.name == names[0])?.transform;
+        foreach (var name in names.Skip(1))
+            found = found == null ? null : int.TryParse(name, out var i) ? (i < found.childCount ? found.GetChild(i) : null) : found.Find(name);
         if (found == null && required) throw new ArgumentException("no such object: " + path);
         return found?.gameObject;
     }

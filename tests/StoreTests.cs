@@ -22,7 +22,7 @@ public class StoreTests
         Assert.Contains("TextName (0, 0) \"Goose\"\n          TextCost (0, 0) \"800\"", store);
         Assert.True(Item(0).transform.Find("Selected").gameObject.activeSelf);
 
-        Item(5).OnClick();
+        game.Run("send Store/ScrollView/Viewport/Content/5 StoreItem.OnClick");
         var popup = game.Run("show Store/Popup");
         Assert.Contains("TextName (0, 0) \"Goose\"", popup);
         Assert.Contains("TextCoin (0, 0) \"800\"", popup);
@@ -35,16 +35,16 @@ public class StoreTests
         Assert.True(Item(5).transform.Find("Selected").gameObject.activeSelf);
         Assert.False(Item(0).transform.Find("Selected").gameObject.activeSelf);
 
-        Item(6).OnClick();
+        game.Run("send Store/ScrollView/Viewport/Content/6 StoreItem.OnClick");
         Assert.False(Play.Find("Store/Popup").activeSelf);
-        Item(2).OnClick();
+        game.Run("send Store/ScrollView/Viewport/Content/2 StoreItem.OnClick");
         Assert.Equal(2, PlayerPrefsX.GetInt("Character"));
         Assert.True(Item(2).transform.Find("Selected").gameObject.activeSelf);
         Assert.False(Item(5).transform.Find("Selected").gameObject.activeSelf);
 
         PlayerPrefsX.SetInt("Coin", new Protector(69280004, true).Mask(1000));
         game.Run("send Store StoreUI.OnClose", "send Store StoreUI.Show");
-        Item(6).OnClick();
+        game.Run("send Store/ScrollView/Viewport/Content/6 StoreItem.OnClick");
         Assert.Contains("Select dialog requested", game.Run("send Store StoreUI.OnDecidePopup"));
         Assert.Equal(0, Play.SavedCoins);
     }
