@@ -56,7 +56,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)_Components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return _Active; } }
         public bool activeInHierarchy
         {
@@ -104,7 +103,7 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return _Owner; } }
         public Transform transform { get { return _Owner.transform; } }
-        public string tag { get { return _Owner.tag; } set { _Owner.tag = value; } }
+        public string tag { get { return _Owner.tag; } }
         public override string name { get { return _Owner.name; } set { _Owner.name = value; } }
 
         public T GetComponent<T>() { return _Owner.GetComponent<T>(); }
@@ -137,7 +136,7 @@ namespace UnityEngine
             get { return _Parent == null ? localPosition : _Parent.position + localPosition; }
             set { localPosition = _Parent == null ? value : value - _Parent.position; }
         }
-        public Transform parent { get { return _Parent; } set { SetParent(value); } }
+        public Transform parent { get { return _Parent; } }
         public int childCount { get { return _Children.Count; } }
         public Transform GetChild(int index) { return _Children[index]; }
 
@@ -255,7 +254,7 @@ namespace UnityEngine
         public static void LogError(object message) { UnityHost.Out.WriteLine("Error: " + message); }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -384,7 +383,7 @@ namespace UnityEngine
         }
     }
 
-    public enum CameraType { Game = 1, SceneView = 2 }
+    public enum CameraType { Game = 1 }
 
     public class Camera : Behaviour
     {
