@@ -120,7 +120,7 @@ public class Session
     /// A path from a root object of the scene down through child names, inactive ones included;
     /// a number stands for the child at that index.
     /// </summary>
-    private static GameObject Find(string path, bool required = true)
+    public static GameObject Find(string path, bool required = true)
     {
         var names = path.Split('/');
         var found = UnityHost.Roots.FirstOrDefault(r => r.name == names[0])?.transform;

@@ -60,7 +60,7 @@ public class GameOverTests
         Play.Die(game);
         Assert.Equal(5, PlayerPrefs.GetInt("AdInterstitialCount"));
 
-        PlayerPrefsX.SetInt("Coin", new Protector(69280004, true).Mask(500));
+        Play.SavedCoins = 500;
         game.Run("send GameOver Result.OnRetry", "frames 1");
         Play.Die(game);
         Assert.DoesNotContain("Interstitial ad shown", game.Run("send GameOver Continue.OnClose"));

@@ -5,15 +5,6 @@ using Xunit;
 
 public class RankingTests
 {
-    private static void Ranker(string name, int score)
-    {
-        var ranker = new NCMBObject("Ranking");
-        ranker["Score"] = score;
-        ranker["Name"] = name;
-        ranker["Invalid"] = false;
-        ranker.SaveAsync();
-    }
-
     private static List<NCMBObject> Server(string className)
     {
         var found = new List<NCMBObject>();
@@ -25,8 +16,8 @@ public class RankingTests
     public void AResultInTheRankingIsRegisteredWithANameAndListed()
     {
         if (Fresh.Rerun(this)) return;
-        Ranker("Ann", 300);
-        Ranker("Cy", 100);
+        Play.Ranker("Ann", 300);
+        Play.Ranker("Cy", 100);
         var game = Play.Game();
         Singleton<GameManager>.Instance.Score = 250;
         Play.Die(game);
@@ -56,7 +47,7 @@ public class RankingTests
         ranking.FetchMyRank(10, () => { });
         Assert.Equal(1, ranking.Rank);
 
-        foreach (var score in new[] { 300, 200, 100 }) Ranker("R" + score, score);
+        foreach (var score in new[] { 300, 200, 100 }) Play.Ranker("R" + score, score);
         ranking.FetchTopRanker();
         foreach (var (score, rank) in new[] { (301, 1), (250, 2), (200, 3), (50, 4) })
         {
@@ -69,8 +60,8 @@ public class RankingTests
     public void OnlyTheTop200AreKeptAndOffered()
     {
         if (Fresh.Rerun(this)) return;
-        for (var i = 0; i < 199; i++) Ranker("R" + i, 1000);
-        Ranker("Low", 5);
+        for (var i = 0; i < 199; i++) Play.Ranker("R" + i, 1000);
+        Play.Ranker("Low", 5);
         var game = Play.Game();
         Play.Die(game);
         Assert.Contains("\"200位\"", game.Run("show GameOver/Registered/TextRank"));

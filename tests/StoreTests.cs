@@ -14,7 +14,7 @@ public class StoreTests
     {
         if (Fresh.Rerun(this)) return;
         var game = Play.Title();
-        PlayerPrefsX.SetInt("Coin", new Protector(69280004, true).Mask(1200));
+        Play.SavedCoins = 1200;
         var store = game.Run("send Store StoreUI.Show", "frames 1", "show Store");
         Assert.Contains("TextCoin (0, 0) \"1200\"", store);
         Assert.Contains("ImageCoin (20, 0)", store);
@@ -42,7 +42,7 @@ public class StoreTests
         Assert.True(Item(2).transform.Find("Selected").gameObject.activeSelf);
         Assert.False(Item(5).transform.Find("Selected").gameObject.activeSelf);
 
-        PlayerPrefsX.SetInt("Coin", new Protector(69280004, true).Mask(1000));
+        Play.SavedCoins = 1000;
         game.Run("send Store StoreUI.OnClose", "send Store StoreUI.Show");
         game.Run("send Store/ScrollView/Viewport/Content/6 StoreItem.OnClick");
         Assert.Contains("Select dialog requested", game.Run("send Store StoreUI.OnDecidePopup"));

@@ -1,4 +1,3 @@
-using NCMB;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -9,11 +8,7 @@ public class TitleTests
     public void TitleStartFetchesRankingShowsInterstitialFromSecondVisitAndPlaysBgm()
     {
         if (Fresh.Rerun(this)) return;
-        var ranker = new NCMBObject("Ranking");
-        ranker["Score"] = 300;
-        ranker["Name"] = "Ann";
-        ranker["Invalid"] = false;
-        ranker.SaveAsync();
+        Play.Ranker("Ann", 300);
         var game = new Session();
 
         var first = game.Run("load Title");
