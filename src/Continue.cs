@@ -123,8 +123,8 @@ public class Continue : MonoBehaviour
 			this._TextCoin.text = string.Format("{0}枚", Singleton<GameManager>.Instance.Coin);
 			this._TextCoinTotal.text = string.Format("{0}枚", Singleton<GameManager>.Instance.CoinTotal);
 
-			// The button works only with a loaded ad, and its animation follows that state.
-			this._BtnVideo.interactable = null != this._Video && this._Video.Isloaded();
+			// The button works only with a loaded ad and no bonus taken, and its animation follows that state.
+			this._BtnVideo.interactable = !Singleton<GameManager>.Instance.IsCoinBonus && null != this._Video && this._Video.Isloaded();
 			this._AnimVideo.enabled = this._BtnVideo.interactable;
 
 			// Every PushPopup here is balanced by the PopPopup in OnContinue or Close.

@@ -139,7 +139,7 @@ public class StageManager : Singleton<StageManager>
         var score = Mathf.CeilToInt(distance);
         var oldLevel = this.Level;
         // Score only rises, so moving back never lowers the level.
-        if (score > Singleton<GameManager>.Instance.Score)
+        if (score > Singleton<GameManager>.Instance.Score && this._Player.state != Player.StateDead)
         {
             Singleton<GameManager>.Instance.Score = score;
 

@@ -119,7 +119,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Calls a method by name, public or private, with no argument or one converted to its
-        /// first parameter's type; parameters left without a value take their defaults. Returns
+        /// first parameter's type (a string one gets "" without); parameters left without a value take their defaults. Returns
         /// what it returns, or null when there is no such method.
         /// </summary>
         public static object Call(object target, string methodName, object value = null)
@@ -155,7 +155,7 @@ namespace UnityEngine
 
         private static object Convert(object value, Type type)
         {
-            if (value == null) return type.IsValueType ? Activator.CreateInstance(type) : null;
+            if (value == null) return type.IsValueType ? Activator.CreateInstance(type) : type == typeof(string) ? "" : null;
             if (type.IsInstanceOfType(value)) return value;
             return type.IsEnum ? Enum.Parse(type, value.ToString()) : System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }

@@ -34,6 +34,10 @@ public class GameOverTests
         Assert.Equal(player.transform.position.x, Camera.main.transform.position.x);
         Assert.True(player.transform.position.x < player.PosDead - 5f);
         Assert.Equal(player.PosDead, UnityHost.Roots.Where(r => r.name.StartsWith("Stage_")).Min(r => r.transform.position.x), 3);
+
+        // The video bonus is taken once a play: the next continue screen keeps its button off.
+        Play.Die(game);
+        Assert.Contains("ButtonVideo (0, 0) disabled", game.Run("show GameOver/Continue"));
     }
 
     [Fact]

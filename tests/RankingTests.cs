@@ -17,23 +17,24 @@ public class RankingTests
     {
         if (Fresh.Rerun(this)) return;
         Play.Ranker("Ann", 300);
-        Play.Ranker("Cy", 100);
+        Play.Ranker("Cy", 10);
         var game = Play.Game();
-        Singleton<GameManager>.Instance.Score = 250;
         Play.Die(game);
+        // The score stops where the player died: the result, the row sent, the list and the share text agree.
+        var score = Play.Get<UnityEngine.UI.Text>("GameOver/Result/Content/TextScore").text;
         var registered = game.Run("show GameOver/Registered");
         Assert.Contains("TextRank (0, 0) \"2位\"", registered);
-        Assert.Contains("TextScore (0, 0) \"250m\"", registered);
+        Assert.Contains("TextScore (0, 0) \"" + score + "\"", registered);
         Assert.Contains("ButtonSend (0, 0) disabled", registered);
         Assert.Contains("ButtonSend (0, 0) enabled", game.Run("send GameOver RankingRegistered.OnEndEditRegistered Bob", "show GameOver/Registered/ButtonSend"));
-        Play.Get<RankingRegistered>("GameOver").OnEndEditRegistered("");
-        Assert.False(Play.Get<UnityEngine.UI.Button>("GameOver/Registered/ButtonSend").interactable);
+        Assert.Contains("ButtonSend (0, 0) disabled", game.Run("send GameOver RankingRegistered.OnEndEditRegistered", "show GameOver/Registered/ButtonSend"));
 
         var list = game.Run("send GameOver RankingRegistered.OnEndEditRegistered Bob", "send GameOver RankingRegistered.OnSend", "frames 1", "show GameOver/Ranking");
         Assert.False(Play.Find("GameOver/Registered").activeSelf);
-        Assert.Contains("TextRank (0, 0) \"2\"\n          TextName (0, 0) \"Bob\"\n          TextScore (0, 0) \"250m\"", list);
+        Assert.Contains("TextRank (0, 0) \"2\"\n          TextName (0, 0) \"Bob\"\n          TextScore (0, 0) \"" + score + "\"", list);
         var saved = Server("Ranking").Find(o => (string)o["Name"] == "Bob");
-        Assert.Equal(250, saved["Score"]);
+        Assert.Equal(score, saved["Score"] + "m");
+        Assert.Contains("Tweet: " + score + "突破やな", game.Run("send GameOver Share.OnShare"));
         Assert.Equal(saved.ObjectId, saved["UserId"]);
         Assert.Equal(saved.ObjectId, PlayerPrefs.GetString("UserId"));
     }
