@@ -119,8 +119,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Calls a method by name, public or private, with no argument or one converted to its
-        /// first parameter's type (a string one gets "" without); parameters left without a value take their defaults. Returns
-        /// what it returns, or null when there is no such method.
+        /// first parameter's type (a string one gets "" without); parameters left without a value
+        /// take their defaults. Returns what it returns, or null when there is no such method.
         /// </summary>
         public static object Call(object target, string methodName, object value = null)
         {
