@@ -68,6 +68,9 @@ public class Session
                 else
                     Show(Find(string.Join(" ", words.Skip(1))), "", true);
                 break;
+            case "network":
+                UnityHost.Online = words[1] == "on";
+                break;
             case "prefs":
                 if (words.Length > 2)
                     PlayerPrefs.SetString(words[1], string.Join(" ", words.Skip(2)));

@@ -36,13 +36,14 @@ public class AdInterstitial : MonoBehaviour
 	//OPEN INTERSTITIAL
 	public static void ShowForce()
 	{
-		// Null until Start runs; if not loaded, a new request replaces it.
+		// Null until Start runs; if not loaded, it is destroyed and a new request replaces it.
 		if (_Interstitial != null && _Interstitial.IsLoaded()) 
 		{
 			_Interstitial.Show ();
 		} 
 		else 
 		{
+			if (_Interstitial != null) _Interstitial.Destroy();
 			LoadRequest ();
 		}
 	}

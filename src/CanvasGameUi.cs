@@ -61,13 +61,11 @@ public class CanvasGameUi : MonoBehaviour
             _TextCoin.text = string.Format("{0}", iCoinTotal);
             _CoinOld = iCoinTotal;
             // Shift the coin icon left by one offset per extra digit: 10 to 99 gives 1 (42 px),
-            // 100 to 999 gives 2 (84 px), and 1 to 9 gives 0, which leaves the icon where it is.
-            int nr = (iCoinTotal == 0) ? 1 : (int)Mathf.Log10(iCoinTotal);
-            if (nr > 0) {
-                Vector2 pos = _ImageCoin.anchoredPosition;
-                pos.x = _ImageCoinBasePosX - ImageCoinOffset * nr;
-                _ImageCoin.anchoredPosition = pos;
-            }
+            // 100 to 999 gives 2 (84 px), and 0 to 9 gives 0, which puts the icon back in place.
+            int nr = (iCoinTotal == 0) ? 0 : (int)Mathf.Log10(iCoinTotal);
+            Vector2 pos = _ImageCoin.anchoredPosition;
+            pos.x = _ImageCoinBasePosX - ImageCoinOffset * nr;
+            _ImageCoin.anchoredPosition = pos;
         }
         float distRate = Singleton<StageManager>.Instance.LevelRate;
         if (distRate != _DistRateOld) {

@@ -15,7 +15,8 @@ public class Coin : MonoBehaviour
 
 	void OnTriggerEnter2D(Collider2D collision)
 	{
-		if (collision.tag.Equals("Player")) {
+		// A hidden sprite marks a coin already taken.
+		if (collision.tag.Equals("Player") && GetComponent<SpriteRenderer> ().enabled) {
 			Singleton<GameManager>.Instance.GetCoin();
 			// Only the sprite is hidden, not the object, so the optional Effect child can still
 			// play.

@@ -49,7 +49,7 @@ public class RankingRegistered : MonoBehaviour {
 
 	public void OnSend() {
 		// The button stays disabled while the save is pending, which blocks double submission; on
-		// failure it is enabled again, but the panel stays hidden.
+		// failure the panel shows again with the button enabled, so the name can be sent again.
 		_UI.SetActive(false);
 		_BtnSend.interactable = false;
 
@@ -59,6 +59,7 @@ public class RankingRegistered : MonoBehaviour {
 			//ランキング表示
 			GetComponent<RankingUI>().Show();
 		}, () =>{
+			_UI.SetActive(true);
 			_BtnSend.interactable = true;
 		});
 	}

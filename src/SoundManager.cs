@@ -207,6 +207,15 @@ public class SoundManager : Singleton<SoundManager>
         var data = this._BgmData[this._CurrentBgmIndex];
         // Always plays the first source of the pool.
         data.Source = this._Bgm[bgm][0];
+        // A slot still fading out this same source lets go of it, so that fade cannot stop the new
+        // play.
+        foreach (var other in this._BgmData)
+        {
+            if (other != data && other.Source == data.Source)
+            {
+                other.Source = null;
+            }
+        }
         data.Source.Play();
         // A positive time fades in from silence; zero or less starts at full volume at once.
         if (time > 0)
@@ -291,6 +300,7 @@ public class SoundManager : Singleton<SoundManager>
             {
                 if (source.isPlaying == false)
                 {
+                    source.loop = false;
                     source.Play();
                     return index;
                 }
@@ -324,8 +334,7 @@ public class SoundManager : Singleton<SoundManager>
             {
                 if (source.isPlaying == false)
                 {
-                    // The loop flag stays set on that source, so later one-shot plays on it also
-                    // loop.
+                    // PlaySe clears the flag again when it reuses this source for a one-shot.
                     source.loop = true;
                     source.Play();
                     return index;
@@ -347,11 +356,6 @@ public class SoundManager : Singleton<SoundManager>
     /// </summary>
     public void StopSe(Se type, int index)
     {
-        if (this.IsMute)
-        {
-            return;
-        }
-
         if (index < 0)
         {
             return;

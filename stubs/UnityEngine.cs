@@ -258,7 +258,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+        public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 

@@ -37,6 +37,10 @@ public class DeviceTests
         Assert.Equal(0.5f, bgm.volume, 1);
         game.Run("frames 31");
         Assert.Equal(1f, bgm.volume);
+        // A retry while the music fades out after the death keeps the new run's music.
+        Play.Die(game);
+        game.Run("send GameOver Result.OnRetry", "frames 70");
+        Assert.True(bgm.isPlaying);
 
         game.Run("send SoundManager SoundManager.PauseBgm");
         Assert.False(bgm.isPlaying);
@@ -54,7 +58,13 @@ public class DeviceTests
         var loop = sound.PlaySeLoop(SoundManager.Se.Voice);
         game.Run("frames 120");
         Assert.True(sound.PlayingSe(SoundManager.Se.Voice, loop));
+        // A loop started before muting still stops, and a one-shot on its source does not loop.
+        game.Run("send CriManager CriManager.mute True");
         sound.StopSe(SoundManager.Se.Voice, loop);
+        Assert.False(sound.PlayingSe(SoundManager.Se.Voice, loop));
+        game.Run("send CriManager CriManager.mute False");
+        Assert.Equal(loop, sound.PlaySe(SoundManager.Se.Voice));
+        game.Run("frames 31");
         Assert.False(sound.PlayingSe(SoundManager.Se.Voice, loop));
     }
 

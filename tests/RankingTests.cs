@@ -29,7 +29,11 @@ public class RankingTests
         Assert.Contains("ButtonSend (0, 0) enabled", game.Run("send GameOver RankingRegistered.OnEndEditRegistered Bob", "show GameOver/Registered/ButtonSend"));
         Assert.Contains("ButtonSend (0, 0) disabled", game.Run("send GameOver RankingRegistered.OnEndEditRegistered", "show GameOver/Registered/ButtonSend"));
 
-        var list = game.Run("send GameOver RankingRegistered.OnEndEditRegistered Bob", "send GameOver RankingRegistered.OnSend", "frames 1", "show GameOver/Ranking");
+        // A send that fails without a network leaves the panel open to send again.
+        game.Run("send GameOver RankingRegistered.OnEndEditRegistered Bob", "network off", "send GameOver RankingRegistered.OnSend", "network on");
+        Assert.True(Play.Find("GameOver/Registered").activeSelf);
+        Assert.Contains("ButtonSend (0, 0) enabled", game.Run("show GameOver/Registered/ButtonSend"));
+        var list = game.Run("send GameOver RankingRegistered.OnSend", "frames 1", "show GameOver/Ranking");
         Assert.False(Play.Find("GameOver/Registered").activeSelf);
         Assert.Contains("TextRank (0, 0) \"2\"\n          TextName (0, 0) \"Bob\"\n          TextScore (0, 0) \"" + score + "\"", list);
         var saved = Server("Ranking").Find(o => (string)o["Name"] == "Bob");
