@@ -1,7 +1,7 @@
 // Stand-in for the NCMB (NIFCLOUD mobile backend) SDK: a small working in-memory backend shared
 // by the process, with the members the game calls. Saved objects keep their fields per class;
 // queries filter, order and limit them for real. Callbacks run at once. Without a network (the
-// host's UnityHost.Online) every call fails with an NCMBException.
+// host's UnityHost.Online) a save fails with an NCMBException.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,7 +42,7 @@ namespace NCMB
 
         public void SaveAsync(NCMBCallback callback)
         {
-            if (Offline) { callback?.Invoke(new NCMBException()); return; }
+            if (UnityEngine.Application.internetReachability == UnityEngine.NetworkReachability.NotReachable) { callback?.Invoke(new NCMBException()); return; }
             var saved = _Saved.FirstOrDefault(o => o.ObjectId != null && o.ObjectId == ObjectId);
             if (saved == null)
             {
@@ -56,8 +56,6 @@ namespace NCMB
             _Increments.Clear();
             callback?.Invoke(null);
         }
-
-        internal static bool Offline { get { return UnityEngine.Application.internetReachability == UnityEngine.NetworkReachability.NotReachable; } }
 
         internal static IEnumerable<NCMBObject> Find(string className)
         {
@@ -85,7 +83,6 @@ namespace NCMB
 
         public void FindAsync(NCMBQueryCallback<T> callback)
         {
-            if (NCMBObject.Offline) { callback(null, new NCMBException()); return; }
             var found = NCMBObject.Find(_ClassName).Where(o => _Equal.All(e => Equals(o[e.Key], e.Value)));
             if (_OrderDescending != null) found = found.OrderByDescending(o => o[_OrderDescending], Comparer<object>.Default);
             callback(found.Take(Limit).Cast<T>().ToList(), null);

@@ -50,7 +50,7 @@ namespace UnityEngine
         /// <summary>A touch on the screen: Input.GetMouseButtonDown(0) is true in the next frame.</summary>
         public static void Tap() { _Tap = true; }
 
-        /// <summary>Whether the device has a network; without one the backend's calls fail.</summary>
+        /// <summary>Whether the device has a network; without one the backend's saves fail.</summary>
         public static bool Online { set { Application.internetReachability = value ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; } }
 
         /// <summary>The live root objects of the scene, inactive ones included.</summary>
