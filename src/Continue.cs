@@ -47,7 +47,7 @@ public class Continue : MonoBehaviour
 
 	private void Awake()
 	{
-		this._UI = base.transform.Find("Continue").gameObject;
+		this._UI = this.transform.Find("Continue").gameObject;
 		this._TextCountdown = this._UI.transform.Find("TextCountdown").GetComponent<Text>();
 		this._TextCost = this._UI.transform.Find("TextCost").GetComponent<Text>();
 		this._TextCoin = this._UI.transform.Find("TextCoin").GetComponent<Text>();
@@ -62,13 +62,13 @@ public class Continue : MonoBehaviour
 	{
 		if (!Utility.IsIphone4())
 		{
-			float wariai = Utility.GetDensity()* 250;//この数値は3DS LLの場合
-			float up = Utility.BaseScreenHeight / Screen.height * wariai;
+			float baseOffset = Utility.GetDensity()* 250;//この数値は3DS LLの場合
+			float offset = Utility.BaseScreenHeight / Screen.height * baseOffset;
 
-			RectTransform cd = _UI.transform.Find("Variable").GetComponent <RectTransform>();
-			Vector2 toppos = cd.anchoredPosition;
-			toppos.y = up;
-			cd.anchoredPosition = toppos;
+			RectTransform variableRect = _UI.transform.Find("Variable").GetComponent <RectTransform>();
+			Vector2 pos = variableRect.anchoredPosition;
+			pos.y = offset;
+			variableRect.anchoredPosition = pos;
 		}
 
 	}
