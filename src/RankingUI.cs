@@ -40,25 +40,25 @@ public class RankingUI : MonoBehaviour {
 		if( _IsCreateList)	{
 			return;
 		}
-		var prnt = _UI.transform.Find("Scroll View/Viewport/Content");
-		Ranking ran = null;
+		var parent = _UI.transform.Find("Scroll View/Viewport/Content");
+		Ranking ranking = null;
 		// The game scene takes the Ranking from GameManager and the title scene from CanvasTitle.
 		if (Singleton<GameManager>.Instance != null) {
-			ran = Singleton<GameManager>.Instance.Ranking;
+			ranking = Singleton<GameManager>.Instance.Ranking;
 		}
 		else if (GetComponent<CanvasTitle>()){
-			ran = GetComponent<CanvasTitle>().Ranking;
+			ranking = GetComponent<CanvasTitle>().Ranking;
 		}
 
 		// An empty list leaves the flag unset, so a later Show tries again.
-		if (ran != null && ran.RankingList.Count > 0)
+		if (ranking != null && ranking.RankingList.Count > 0)
 		{
 			_IsCreateList = true;
-			for (var i = 0; i < ran.RankingList.Count; i++)
+			for (var i = 0; i < ranking.RankingList.Count; i++)
 			{
-				var data = ran.RankingList[i];
+				var data = ranking.RankingList[i];
 				var obj = Instantiate(_PrefabRankingElement);
-				obj.transform.SetParent(prnt, false);
+				obj.transform.SetParent(parent, false);
 				obj.transform.Find("TextRank").GetComponent<Text>().text = string.Format("{0}", i + 1);
 				obj.transform.Find("TextName").GetComponent<Text>().text = string.Format("{0}", data.Name);
 				obj.transform.Find("TextScore").GetComponent<Text>().text = string.Format("{0}m", data.Score);
@@ -74,22 +74,22 @@ public class RankingUI : MonoBehaviour {
 	/// NCMBからの情報取得待ち
 	/// </summary>
 	IEnumerator WaitFetchNCMB() {
-		Ranking rank = null;
+		Ranking ranking = null;
 		if (Singleton<GameManager>.Instance != null) {
-			rank = Singleton<GameManager>.Instance.Ranking;
+			ranking = Singleton<GameManager>.Instance.Ranking;
 		}
 		else if (GetComponent<CanvasTitle>()){
-			rank = GetComponent<CanvasTitle>().Ranking;
+			ranking = GetComponent<CanvasTitle>().Ranking;
 		}
 
-		if (rank != null) {
-			rank.FetchPlayerNum(false);
+		if (ranking != null) {
+			ranking.FetchPlayerNum(false);
 			// Polls each frame until the count query returns; the text is then sized to fit its
 			// content.
-			while (rank.IsFetchingPlayerNum) {
+			while (ranking.IsFetchingPlayerNum) {
 				yield return null;
 			}
-			_TextPlayerNum.text = string.Format("{0}{1}", rank.PlayerNum, TextPlayerNum);
+			_TextPlayerNum.text = string.Format("{0}{1}", ranking.PlayerNum, TextPlayerNum);
 			var size = _BgPlayerNum.sizeDelta;
 			// The background width follows the text width plus 50 units of padding.
 			size.x = _TextPlayerNum.preferredWidth + PaddingBgPlayerNum;

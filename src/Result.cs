@@ -140,13 +140,13 @@ public class Result : MonoBehaviour {
 		_Video.Show(() => {
 			_BtnVideo.interactable = false;
 			_AnimVideo.enabled = false;
-			var _tmpCoin = Singleton<GameManager>.Instance.Coin;
-			var _tmpCoinTotal = Singleton<GameManager>.Instance.CoinTotal;
+			var coin = Singleton<GameManager>.Instance.Coin;
+			var coinTotal = Singleton<GameManager>.Instance.CoinTotal;
 			Singleton<GameManager>.Instance.CalcVideoCoin();
 			// iTween calls UpdateCoin by name through onUpdate, so that method must keep its name
 			// and signature.
-			iTween.ValueTo(this.gameObject, iTween.Hash("from", _tmpCoin, "to", Singleton<GameManager>.Instance.Coin, "time", 0.5f, "onUpdate", "UpdateCoin", "delay", 0.5f));
-			iTween.ValueTo(this.gameObject, iTween.Hash("from", _tmpCoinTotal, "to", Singleton<GameManager>.Instance.CoinTotal, "time", 0.5f, "onUpdate", "UpdateCoinTotal", "delay", 0.5f));
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", coin, "to", Singleton<GameManager>.Instance.Coin, "time", 0.5f, "onUpdate", "UpdateCoin", "delay", 0.5f));
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", coinTotal, "to", Singleton<GameManager>.Instance.CoinTotal, "time", 0.5f, "onUpdate", "UpdateCoinTotal", "delay", 0.5f));
 		});
 	}
 	public void ConfirmedScore() {
@@ -159,17 +159,17 @@ public class Result : MonoBehaviour {
 		PlayerPrefsX.SetInt("PlayCount", PlayerPrefsX.GetInt("PlayCount") + 1);
 
 		//順位取得
-		var rank = Singleton<GameManager>.Instance.Ranking;
-		rank.FetchMyRank(Singleton<GameManager>.Instance.Score, () => {
+		var ranking = Singleton<GameManager>.Instance.Ranking;
+		ranking.FetchMyRank(Singleton<GameManager>.Instance.Score, () => {
 			// The registration prompt appears only for a rank from 1 to 200; rank 0 means there is
 			// no list to compare against.
-			if (rank.Rank > 0 && rank.Rank <= Ranking.MaxRanking) {
+			if (ranking.Rank > 0 && ranking.Rank <= Ranking.MaxRanking) {
 				//ランキング登録表示
 				GetComponent<RankingRegistered>().Show();
 			}
 		});
 		// Adds this play to the player count and may send the pending count to the server.
-		rank.FetchPlayerNum(true);
+		ranking.FetchPlayerNum(true);
 
 		_TextScore.text = string.Format("{0}m", Singleton<GameManager>.Instance.Score);
 		_TextCoin.text = string.Format("{0}枚", Singleton<GameManager>.Instance.Coin);
