@@ -20,16 +20,16 @@ public class Dead : MonoBehaviour {
 	{
 		//タグがデッドだったら
 		if (collision.gameObject.tag == "Dead") {
-			// Dead() is not called while the player's state is 9.
-			if (GameObject.FindWithTag ("Player").GetComponent<Player> ().state != 9) {
+			// Dead() is not called again once the player is dead.
+			if (GameObject.FindWithTag ("Player").GetComponent<Player> ().state != Player.StateDead) {
 				GameObject.FindWithTag ("Player").GetComponent<Player> ().Dead ();
 				foreach (ContactPoint2D point in collision.contacts) {
 					// If the hit prefab carries the "Hit" tag, only the first contact spawns an
 					// effect. Later ones find it and skip.
 					GameObject[] hits = GameObject.FindGameObjectsWithTag ("Hit"); 
 					if (hits.Length == 0) {
-						GameObject hi = (GameObject)Instantiate (hit);
-						hi.transform.position = new Vector3 (point.point.x, point.point.y, 0);
+						GameObject hitEffect = Instantiate (hit);
+						hitEffect.transform.position = new Vector3 (point.point.x, point.point.y, 0);
 					}
 				}
 			}
