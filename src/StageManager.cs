@@ -206,10 +206,9 @@ public class StageManager : Singleton<StageManager>
             var no = 0;
 
             // 重複しないステージを選択 最大6回試行
-            const int MaxLoopCount = 6;
             // Up to six tries avoid the last four picks; after that the last draw is kept even if
             // repeated.
-            for (var j = 0; j < MaxLoopCount; ++j)
+            for (var j = 0; j < RaffleNum; ++j)
             {
                 no = Utility.GetRandom(this._ListStagePrefab[(int)lv].Count);
                 if (this._RecentlyStageIndex.Contains(no) == false)
@@ -254,10 +253,10 @@ public class StageManager : Singleton<StageManager>
 
 
             // トレースマネージャー
-            Singleton<TraceManager>.Instance.Add(go.name, this._CreatePosX, this._CreatePosX + stage.WidthBlockNum * 0.5f);
+            Singleton<TraceManager>.Instance.Add(go.name, this._CreatePosX, this._CreatePosX + stage.WidthBlockNum * Width);
 
             // 生成座標更新
-            this._CreatePosX += stage.WidthBlockNum * 0.5f;
+            this._CreatePosX += stage.WidthBlockNum * Width;
         }
 
         this._IsLoadingStage = false;
@@ -324,10 +323,10 @@ public class StageManager : Singleton<StageManager>
 
 
                 // トレースマネージャー
-                Singleton<TraceManager>.Instance.Add(go.name, this._CreatePosX, this._CreatePosX + nStage.WidthBlockNum * 0.5f);
+                Singleton<TraceManager>.Instance.Add(go.name, this._CreatePosX, this._CreatePosX + nStage.WidthBlockNum * Width);
 
                 // 生成座標更新
-                this._CreatePosX += nStage.WidthBlockNum * 0.5f;
+                this._CreatePosX += nStage.WidthBlockNum * Width;
             }
         }
 

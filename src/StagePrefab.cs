@@ -34,7 +34,7 @@ public class StagePrefab : MonoBehaviour {
     {
         this.transform.position = pos;
         // The end is the start plus half a unit per block; 20 blocks end 10 units on.
-        this._EndPos = pos.x + WidthBlockNum * 0.5f;
+        this._EndPos = pos.x + WidthBlockNum * StageManager.Width;
 
     }
 }
