@@ -4,7 +4,7 @@ using UnityEngine.Events;
 
 public class EventClick : MonoBehaviour,IPointerClickHandler,IPointerDownHandler,IPointerEnterHandler,IPointerUpHandler,IPointerExitHandler
 {
-	TouchManager touchManage;
+	TouchManager touchManager;
 
 		/// <summary>
 		/// These are serialized so the handlers are wired in the Inspector.
@@ -24,7 +24,7 @@ public class EventClick : MonoBehaviour,IPointerClickHandler,IPointerDownHandler
 	void Start ()
 	{
 		// Needs a "Player"-tagged object with a TouchManager when Start runs.
-		touchManage = GameObject.FindWithTag ("Player").GetComponent<TouchManager>();
+		touchManager = GameObject.FindWithTag ("Player").GetComponent<TouchManager>();
 	}
 
 	public void OnPointerClick(PointerEventData eventData) {
@@ -32,7 +32,7 @@ public class EventClick : MonoBehaviour,IPointerClickHandler,IPointerDownHandler
 	}
 	public void OnPointerDown(PointerEventData eventData) {
 		// Every press calls setPause(true) before onDown runs.
-		touchManage.setPause (true);
+		touchManager.setPause (true);
 		onDown.Invoke ();
 	}
 	public void OnPointerEnter(PointerEventData eventData) {

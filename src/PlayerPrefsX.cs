@@ -302,8 +302,7 @@ public static class PlayerPrefsX {
     // int型の値を取得する.
     // デフォルト値0
     public static int GetInt (string key) {
-        var tmp = PlayerPrefs.GetInt(key, 0);
-        return tmp;
+        return PlayerPrefs.GetInt(key, 0);
     }
 
     // float型の値を保存する

@@ -50,7 +50,7 @@ public class Share : MonoBehaviour
             else
             {
                 Twitter.LogIn(
-                sesseion =>
+                session =>
                 {
                     this.ComposeTwitter(msg);
 

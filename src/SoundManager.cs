@@ -437,8 +437,8 @@ public class SoundManager : Singleton<SoundManager>
                     // 下のcaseと計算式は一緒
 
                     // カーブ設定
-                    var velIn = this.BgmCurve.Evaluate(data.FadeTimer / data.FadeTimerMax);
-                    vol = velIn * this._DefaultBgmVolume;
+                    var volIn = this.BgmCurve.Evaluate(data.FadeTimer / data.FadeTimerMax);
+                    vol = volIn * this._DefaultBgmVolume;
                     break;
 
                 case VolumeFade.Out:
@@ -451,8 +451,8 @@ public class SoundManager : Singleton<SoundManager>
                     }
 
                     // カーブ設定
-                    var velOut = this.BgmCurve.Evaluate(1f - (data.FadeTimer / data.FadeTimerMax));
-                    vol = velOut * this._DefaultBgmVolume;
+                    var volOut = this.BgmCurve.Evaluate(1f - (data.FadeTimer / data.FadeTimerMax));
+                    vol = volOut * this._DefaultBgmVolume;
                     break;
 
                 default:
